@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace WelroLia
+{
+	/// <summary>
+	/// Holds no state or members, and its constructor does nothing at all.
+	/// </summary>
+	public class MyClass
+	{
+		public MyClass()
+		{
+		}
+	}
+}
