@@ -62,11 +62,11 @@ namespace WelroLia.Droid
 			RequestWindowFeature(WindowFeatures.NoTitle);
 			SetContentView(Resource.Layout.incidenciasF);
 			Window.AddFlags(WindowManagerFlags.KeepScreenOn);
-			ftpUser = GetString (Resource.String.ftpUser);
-			ftpPassword = GetString (Resource.String.ftpPassword);
-			var empresaFtp = GetString (Resource.String.Empresa);
-			ftpDirectorioIn = GetString (Resource.String.ftpDirectoriobase)+empresaFtp+ "/in/";
-			ftpDirectorioOut = GetString (Resource.String.ftpDirectoriobase)+empresaFtp+ "/out/";
+			ftpUser = GetString (Resource.String.FTPUsuario);
+			ftpPassword = GetString (Resource.String.FTPPassword);
+			var empresaFtp = GetString (Resource.String.cl);
+			ftpDirectorioIn = GetString (Resource.String.FTPdirectorio)+empresaFtp+ "/in/";
+			ftpDirectorioOut = GetString (Resource.String.FTPdirectorio)+empresaFtp+ "/out/";
 			//Configuramos la barra de progreso
 			var barra = FindViewById<ProgressBar>(Resource.Id.progressBarframeIn) ;
 			barra.Max = 100;
