@@ -338,7 +338,7 @@ namespace Android.StandIn
 		/// <summary>The screen's line for one view, by its id.</summary>
 		public string Describe(string id) => Invoke(() => Line(Find(id)));
 
-		string Line(View view) => Resources.Name("Id", view.Id) + " " + view.GetType().Name + " " + view.Describe()
+		string Line(View view) => Resources.Name("Id", view.Id) + " " + view.GetType().Name + (view.Describe() is var what && what != "" ? " " + what : "")
 			+ (view.Visibility == ViewStates.Visible ? "" : " (" + view.Visibility.ToString().ToLowerInvariant() + ")");
 
 		/// <summary>Waits for a condition read on the UI thread; a crash of the app ends the wait.</summary>
