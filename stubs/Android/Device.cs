@@ -34,7 +34,7 @@ namespace Android.StandIn
 		readonly List<Dialog> dialogs = new List<Dialog>();
 		readonly List<string> log = new List<string>();
 		Request pending;
-		bool busy;
+		volatile bool busy;
 
 		internal readonly ResourceTable Resources;
 		internal readonly LocationManager LocationManager = new LocationManager();
@@ -247,9 +247,12 @@ namespace Android.StandIn
 			view.PerformClick();
 		});
 
-		public void Item(string id, int row) => Invoke(() => ((ListView)Touch(id)).RaiseItemClick(row));
+		public void Item(string id, int row) => Invoke(() => ((ListView)Touch(id)).RaiseItemClick(Within((AdapterView)Find(id), row)));
 
-		public void Pick(string id, int item) => Invoke(() => ((Spinner)Touch(id)).SetSelection(item));
+		public void Pick(string id, int item) => Invoke(() => ((Spinner)Touch(id)).SetSelection(Within((AdapterView)Find(id), item)));
+
+		static int Within(AdapterView view, int position) =>
+			position >= 0 && position < (view.Adapter?.Count ?? 0) ? position : throw new InvalidOperationException("no item " + position);
 
 		public void Type(string id, string text) => Invoke(() => ((TextView)Touch(id)).Text = text);
 
