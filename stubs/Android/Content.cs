@@ -112,7 +112,7 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-	public enum ScreenOrientation { Unspecified = -1, Portrait = 1 }
+	public enum ScreenOrientation { Portrait = 1 }
 
 	public enum PackageInfoFlags { MatchDefaultOnly = 65536 }
 

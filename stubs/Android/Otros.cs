@@ -65,11 +65,11 @@ namespace Android.Graphics
 
 namespace Android.Locations
 {
-	public enum Accuracy { Fine = 1, Coarse = 2 }
+	public enum Accuracy { Coarse = 2 }
 
-	public enum Power { Low = 1, Medium = 2, High = 3 }
+	public enum Power { High = 3 }
 
-	public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+	public enum Availability { Available = 2 }
 
 	public interface ILocationListener
 	{

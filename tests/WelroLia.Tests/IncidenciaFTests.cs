@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using WelroLia.Droid;
 using Xunit;
 
@@ -72,7 +71,7 @@ namespace WelroLia.Tests
 			Telefono.Item("listView1", 0);
 			Telefono.Tap("btnEliminar");
 			Assert.Equal("listView1 ListView [" + segunda + "]", Telefono.Describe("listView1"));
-			Assert.Empty(Subidos("*.*").Where(f => !f.EndsWith(".gitkeep")));
+			Assert.DoesNotContain(Subidos("*.*"), f => !f.EndsWith(".gitkeep"));
 		}
 
 		[Fact]
