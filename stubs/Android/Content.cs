@@ -30,7 +30,6 @@ namespace Android.Content
 
 		internal readonly Type Component;
 		internal string Action;
-		internal string MimeType;
 		internal Intent Target;
 		internal readonly SortedDictionary<string, object> Extras = new SortedDictionary<string, object>();
 
@@ -53,10 +52,10 @@ namespace Android.Content
 
 		public string GetStringExtra(string name) => Extras.TryGetValue(name, out var value) ? value as string : null;
 
-		public Intent SetType(string type) { MimeType = type; return this; }
+		public Intent SetType(string type) => this;
 		public Intent SetAction(string action) { Action = action; return this; }
 		public Intent SetData(Net.Uri data) { Data = data; return this; }
-		public Intent SetDataAndType(Net.Uri data, string type) { Data = data; MimeType = type; return this; }
+		public Intent SetDataAndType(Net.Uri data, string type) { Data = data; return this; }
 
 		public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser) { Target = target };
 	}
