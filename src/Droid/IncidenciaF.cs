@@ -400,14 +400,14 @@ namespace WelroLia.Droid
 			await Task.Delay(50);
 			var Numero_Fotos=0;
 			await Task.Delay(50);
-			crearXml ("7");  
+			await Task.Run(() => crearXml ("7"));  
 			await Task.Delay(50);
 			var ListView1 = FindViewById<ListView>(Resource.Id.listView1);
 			await Task.Delay(50);
 
 			Numero_Fotos = lista_fotos.Count;
 			await Task.Delay(50);
-			var t = Task.Factory.StartNew(() => Enviar_Fotos (Numero_Fotos));
+			await Task.Factory.StartNew(() => Enviar_Fotos (Numero_Fotos));
 			await Task.Delay(50);
 		}
 
@@ -485,6 +485,7 @@ namespace WelroLia.Droid
 			var listView1 = FindViewById<ListView>(Resource.Id.listView1);
 			if (Foto_Seleccionada != -1) {
 				lista_fotos.RemoveAt (Foto_Seleccionada);
+				Foto_Seleccionada = -1;
 			}
 			var adapter= new ArrayAdapter<String> (this,Android.Resource.Layout.SimpleListItem1,lista_fotos);
 			listView1.Adapter= adapter;
@@ -540,6 +541,7 @@ namespace WelroLia.Droid
 						alerta.SetMessage (mensaje10+ ex1.ToString());
 						alerta.SetPositiveButton ("Ok", (senderAlert, args) => {});
 						alerta.Show ();
+						sNombreFichero = App._file.Name;
 					}
 					var listView1 = FindViewById<ListView> (Resource.Id.listView1);
 					lista_fotos.Add (directorio_fotos+sNombreFichero);
@@ -704,7 +706,7 @@ namespace WelroLia.Droid
 				alerta.SetTitle ("WelroLia");
 				alerta.SetMessage (mensaje1);
 				alerta.SetPositiveButton ("Ok", (senderAlert, args) => {});
-				alerta.Show ();
+				RunOnUiThread (() => alerta.Show ());
 
 			}
 

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Threading;
 using WelroLia.Droid;
 using Xunit;
 
@@ -21,7 +23,7 @@ namespace WelroLia.Tests
 		public void Se_envia_una_incidencia_con_una_foto_de_la_camara_y_otra_de_la_galeria()
 		{
 			Abrir_incidencia();
-			Assert.Equal("textBox2 Spinner [* Seleccione incidencia  | 01 - AVERIA TRACTOR | 02 - AVERIA REMOLQUE | 03 - ACCIDENTE | 04 - ATASCO | 05 - OTROS]",
+			Assert.Equal("textBox2 Spinner [* Seleccione incidencia  | 01 - AVERIA TRACTOR | 02 - AVERÍA REMOLQUE | 03 - ACCIDENTE | 04 - ATASCO | 05 - OTROS]",
 				Telefono.Describe("textBox2"));
 			Assert.Equal("1234ABC", Texto("lblMatricula"));
 
@@ -36,14 +38,31 @@ namespace WelroLia.Tests
 			Telefono.Photo(galeria);
 			Esperar(() => Telefono.Describe("listView1").Contains(galeria));
 
+			// Mientras el servidor no responde al XML, la pantalla sigue atendiendo y muestra la espera.
+			Ftp.Parar();
 			Telefono.Tap("btnEnviar");
+			Ftp.Esperar_llamada();
+			var pantalla = Pantalla();
+			Assert.Contains("dialog: progress", pantalla);
+			Assert.DoesNotContain("alert", pantalla);
+			// Subido el XML, la app lo borra y el servidor vuelve a callar: la espera sigue mientras van las fotos.
+			using var parado = new ManualResetEventSlim();
+			using var vigia = new FileSystemWatcher(Telefono.Personal, "*.xml");
+			vigia.Deleted += (s, e) => { Ftp.Parar(); parado.Set(); };
+			vigia.EnableRaisingEvents = true;
+			Ftp.Seguir();
+			Assert.True(parado.Wait(TimeSpan.FromMinutes(2)));
+			Ftp.Esperar_llamada();
+			Telefono.Settle();
+			Assert.Contains("dialog: progress", Pantalla());
+			Ftp.Seguir();
 			Esperar(() => Pantalla().StartsWith("== MainActivity ==") && Subidos("*.jpg").Length == 2);
 
 			var xml = Cabecera(Assert.Single(Subidos("*.xml")));
 			Assert.Equal("1001", (string)xml.Element("expediente"));
 			Assert.Equal("7", (string)xml.Element("estado"));
 			Assert.Equal("02", (string)xml.Element("clvinci"));
-			Assert.Equal("AVERIA REMOLQUE", (string)xml.Element("textinci"));
+			Assert.Equal("AVERÍA REMOLQUE", (string)xml.Element("textinci"));
 			Assert.Equal("Rueda pinchada", (string)xml.Element("observaciones"));
 			var fotos = Subidos("*.jpg");
 			Assert.Matches(@"^1001_\d{14}1\.jpg$", Path.GetFileName(fotos[0]));
@@ -69,6 +88,7 @@ namespace WelroLia.Tests
 			Telefono.Ok();
 
 			Telefono.Item("listView1", 0);
+			Telefono.Tap("btnEliminar");
 			Telefono.Tap("btnEliminar");
 			Assert.Equal("listView1 ListView [" + segunda + "]", Telefono.Describe("listView1"));
 			Assert.DoesNotContain(Subidos("*.*"), f => !f.EndsWith(".gitkeep"));

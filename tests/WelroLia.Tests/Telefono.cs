@@ -29,6 +29,8 @@ namespace WelroLia.Tests
 
 		public ServidorFtp()
 		{
+			// Las esperas de las pruebas ocupan hilos del pool, que en el teléfono son todos de la app.
+			ThreadPool.SetMinThreads(16, 16);
 			Restablecer();
 			var inicio = new ProcessStartInfo("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p 2121 -w -u welrolia -P welrolia -d " + Raiz)
 			{
@@ -67,6 +69,25 @@ namespace WelroLia.Tests
 		}
 
 		public string Fichero(string relativo) => Path.Combine(Raiz, "welrolia", relativo);
+
+		/// <summary>El servidor deja de responder, como una red que no llega, hasta Seguir.</summary>
+		public void Parar() => Senal("-STOP");
+
+		public void Seguir() => Senal("-CONT");
+
+		void Senal(string senal) => Process.Start("kill", senal + " " + servidor.Id).WaitForExit();
+
+		/// <summary>Espera a que la app llame al servidor parado: su conexión queda sin aceptar en la cola del puerto.</summary>
+		public void Esperar_llamada()
+		{
+			for (var limite = DateTime.UtcNow.AddSeconds(120); !Llamada_en_cola(); Thread.Sleep(20))
+				if (DateTime.UtcNow > limite) throw new TimeoutException("la app no llama al servidor");
+		}
+
+		// En /proc/net/tcp, el puerto que escucha (estado 0A) da en rx_queue las conexiones por aceptar.
+		static bool Llamada_en_cola() => File.ReadLines("/proc/net/tcp").Skip(1)
+			.Select(linea => linea.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+			.Any(c => c[1] == "0100007F:0849" && c[3] == "0A" && !c[4].EndsWith(":00000000"));
 
 		static string Raiz_Proyecto()
 		{
@@ -154,6 +175,10 @@ namespace WelroLia.Tests
 			return fichero;
 		}
 
-		public void Dispose() => Telefono.Dispose();
+		public void Dispose()
+		{
+			Telefono.Dispose();
+			Ftp.Seguir();
+		}
 	}
 }
