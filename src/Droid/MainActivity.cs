@@ -467,7 +467,7 @@ namespace WelroLia.Droid
 		}
 		
 		
-		protected override void OnActivityResult (int requestCode, Result resultCode, Intent data)
+		protected override async void OnActivityResult (int requestCode, Result resultCode, Intent data)
 		{
 			base.OnActivityResult(requestCode, resultCode, data);
 
@@ -544,7 +544,7 @@ namespace WelroLia.Droid
 					
 					filename += "_CMR.jpg";
 					
-					enviarArchivoFtp(App._file.Path,filename,"","");
+					await Task.Run(() => enviarArchivoFtp(App._file.Path,filename,"",""));
 					
 					App.bitmap = null;
 					
@@ -627,21 +627,27 @@ namespace WelroLia.Droid
 
 				String Nombre_Fichero_UEnvio = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 				Nombre_Fichero_UEnvio = Path.Combine(Nombre_Fichero_UEnvio, "UltimoEnvio.ini");
-				StreamReader sr_UE = new StreamReader(Nombre_Fichero_UEnvio);
-				id2 = sr_UE.ReadLine() ;
-				sr_UE.Close();
-				sr_UE.Dispose();
+				if (File.Exists(Nombre_Fichero_UEnvio))
+				{
+					StreamReader sr_UE = new StreamReader(Nombre_Fichero_UEnvio);
+					id2 = sr_UE.ReadLine() ;
+					sr_UE.Close();
+					sr_UE.Dispose();
 
-				TextView Estado = FindViewById<TextView>(Resource.Id.TextViewEstado);
-				Estado.Text = mensaje5 + id2 ;
+					TextView Estado = FindViewById<TextView>(Resource.Id.TextViewEstado);
+					Estado.Text = mensaje5 + id2 ;
+				}
 				
 				String Nombre_Fichero_UE = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 				Nombre_Fichero_UE = Path.Combine(Nombre_Fichero_UE, "UltimoExpediente.ini");
-				StreamReader sr1 = new StreamReader(Nombre_Fichero_UE);
-				texto = sr1.ReadLine();
-				Expediente_Seleccionado = texto;
-				sr1.Close();
-				sr1.Dispose();
+				if (File.Exists(Nombre_Fichero_UE))
+				{
+					StreamReader sr1 = new StreamReader(Nombre_Fichero_UE);
+					texto = sr1.ReadLine();
+					Expediente_Seleccionado = texto;
+					sr1.Close();
+					sr1.Dispose();
+				}
 
 				//Leo fichero con el PIN
 				String Nombre_Fichero_PIN = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
@@ -688,12 +694,12 @@ namespace WelroLia.Droid
 
 				FtpWebResponse response = (FtpWebResponse)ftp.GetResponse();
 				Stream stream = response.GetResponseStream();
-				StreamWriter outfile = new StreamWriter(Nombre_Fichero,false);    
+				FileStream outfile = new FileStream(Nombre_Fichero, FileMode.Create);    
 				
 				while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 				{
 					for(int i=0; i< read; i++){
-						outfile.Write((char)buffer[i]);
+						outfile.WriteByte(buffer[i]);
 					}
 				}
 
@@ -724,12 +730,12 @@ namespace WelroLia.Droid
 
 					FtpWebResponse response = (FtpWebResponse)ftp.GetResponse();
 					Stream stream = response.GetResponseStream();
-					StreamWriter outfile = new StreamWriter(Nombre_Fichero,false);    
+					FileStream outfile = new FileStream(Nombre_Fichero, FileMode.Create);    
 					
 					while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 					{
 						for(int i=0; i< read; i++){
-							outfile.Write((char)buffer[i]);
+							outfile.WriteByte(buffer[i]);
 						}
 					}
 
@@ -771,12 +777,12 @@ namespace WelroLia.Droid
 
 				FtpWebResponse response = (FtpWebResponse)ftp.GetResponse();
 				Stream stream = response.GetResponseStream();
-				StreamWriter outfile = new StreamWriter(Nombre_Fichero,false);    
+				FileStream outfile = new FileStream(Nombre_Fichero, FileMode.Create);    
 				
 				while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 				{
 					for(int i=0; i< read; i++){
-						outfile.Write((char)buffer[i]);
+						outfile.WriteByte(buffer[i]);
 					}
 				}
 
@@ -1150,7 +1156,7 @@ namespace WelroLia.Droid
 		{
 			string msg = "";
 			string msg2 = "";
-			if (result != null && !string.IsNullOrEmpty(result.Text))
+			if (result != null && !string.IsNullOrEmpty(result.Text) && result.Text.Length >= 2)
 			{
 				msg2 = result.Text;
 				msg2 = msg2.Substring(2);
@@ -1225,6 +1231,7 @@ namespace WelroLia.Droid
 			
 			Spinner spinner = FindViewById<Spinner>(Resource.Id.spinner2);
 			
+			spinner.ItemSelected -= new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected);
 			spinner.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(spinner_ItemSelected);
 			spinner.Adapter = adapter;
 
@@ -1257,12 +1264,12 @@ namespace WelroLia.Droid
 
 						FtpWebResponse response = (FtpWebResponse)ftp.GetResponse();
 						Stream stream = response.GetResponseStream();
-						StreamWriter outfile = new StreamWriter(Nombre_Fichero,false);    
+						FileStream outfile = new FileStream(Nombre_Fichero, FileMode.Create);    
 						
 						while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 						{
 							for(int l=0; l< read; l++){
-								outfile.Write((char)buffer[l]);
+								outfile.WriteByte(buffer[l]);
 							}
 						}
 
@@ -1369,7 +1376,7 @@ namespace WelroLia.Droid
 				writer.Close();
 				await Task.Delay(50);
 				
-				enviarArchivoFtp(Nombre_Fichero,fechaHora,".xml",Estado);
+				await Task.Run(() => enviarArchivoFtp(Nombre_Fichero,fechaHora,".xml",Estado));
 
 				await Task.Delay(50);
 				if (Estado == "8") {
@@ -1524,9 +1531,9 @@ namespace WelroLia.Droid
 							indi_catalogo = treeCatalog.NumTrees;
 						}
 
-						viewPager.SetCurrentItem(indi_catalogo ,true);
+						RunOnUiThread(() => viewPager.SetCurrentItem(indi_catalogo ,true));
 						
-						Mostrar_Datos_Expediente();
+						RunOnUiThread(() => Mostrar_Datos_Expediente());
 
 					}
 					catch (Exception ex) {
@@ -1535,7 +1542,7 @@ namespace WelroLia.Droid
 						alerta.SetMessage(mensaje11 + ex.ToString());
 						alerta.SetPositiveButton("Ok", delegate(object senderAlert, DialogClickEventArgs args) {
 						});
-						alerta.Show();
+						RunOnUiThread(() => alerta.Show());
 					}
 					
 

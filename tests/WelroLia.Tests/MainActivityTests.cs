@@ -19,9 +19,21 @@ namespace WelroLia.Tests
 			// 1001 no tiene PIN, 1002 lleva el del conductor y 1003 otro.
 			Assert.Equal("spinner2 Spinner [*1001 | 1002 | 1004]", Telefono.Describe("spinner2"));
 			Assert.Equal(new[] { "ACEROS DEL NORTE", "Pol. Ind. Asipo 12", "33428 LLANERA" }, new[] { Texto("textView3"), Texto("textView4"), Texto("textView5") });
-			Assert.Equal(new[] { "LOGISTICA SUR", "C/ Puerto 4", "41011 SEVILLA" }, new[] { Texto("textView8"), Texto("textView9"), Texto("textView10") });
+			Assert.Equal(new[] { "LOGÍSTICA SUR", "C/ Puerto 4", "41011 SEVILLA" }, new[] { Texto("textView8"), Texto("textView9"), Texto("textView10") });
 			Assert.Equal("Ultimo envío: 01/12/2026 08:00:00", Texto("TextViewEstado"));
 			Assert.Equal(File.ReadAllText(Ftp.Fichero("TipoIncidenciasES.txt")), File.ReadAllText(Path.Combine(Telefono.Personal, "TipoIncidencias.txt")));
+		}
+
+		[Fact]
+		public void Sin_ningun_envio_aun_se_leen_el_PIN_y_la_carga_elegida()
+		{
+			Guardar("matricula.ini", "1234ABC");
+			Guardar("UltimoExpediente.ini", "1002");
+			Guardar("matriculapin.ini", "1111");
+			Telefono.Launch();
+			Esperar(() => Texto("textView7") != "");
+
+			Assert.Equal("spinner2 Spinner [1001 | *1002 | 1004]", Telefono.Describe("spinner2"));
 		}
 
 		[Fact]
@@ -86,7 +98,14 @@ namespace WelroLia.Tests
 			Conducir();
 			Telefono.Gps(43.5, -5.75);
 
+			// Mientras el servidor no responde, la pantalla sigue atendiendo y muestra la espera.
+			Ftp.Parar();
 			Telefono.Tap("btnEnviar");
+			Ftp.Esperar_llamada();
+			var pantalla = Pantalla();
+			Assert.Contains("dialog: progress", pantalla);
+			Assert.DoesNotContain("alert", pantalla);
+			Ftp.Seguir();
 			Esperar_envio(1);
 
 			var xml = Cabecera(Assert.Single(Subidos("*.xml")));
@@ -182,7 +201,11 @@ namespace WelroLia.Tests
 			Telefono.Tap("btnEnviar");
 			Assert.Contains("camera: waiting for photo PATH or cancel", Pantalla());
 			var foto = Foto(60, 40);
+			Ftp.Parar();
 			Telefono.Photo(foto);
+			Ftp.Esperar_llamada();
+			Assert.DoesNotContain("alert", Pantalla());
+			Ftp.Seguir();
 			Esperar(() => Subidos("*.xml").Length == 1 && Leer("UltimoExpediente.ini") == "");
 
 			var cmr = Assert.Single(Subidos("*.jpg"));
@@ -225,7 +248,7 @@ namespace WelroLia.Tests
 
 			Esperar(() => Texto("textView3") == "MUEBLES CANTABRIA");
 			Assert.Equal("spinner2 Spinner [1001 | 1002 | 1004 | *9001]", Telefono.Describe("spinner2"));
-			Assert.Equal("HOGAR PORTUGAL", Texto("textView8"));
+			Assert.Equal("HOGAR PORTUGUÊS", Texto("textView8"));
 			Assert.Equal("9001", Leer("UltimoExpediente.ini"));
 		}
 
