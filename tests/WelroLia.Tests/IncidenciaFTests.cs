@@ -38,13 +38,7 @@ namespace WelroLia.Tests
 			Telefono.Photo(galeria);
 			Esperar(() => Telefono.Describe("listView1").Contains(galeria));
 
-			// Mientras el servidor no responde al XML, la pantalla sigue atendiendo y muestra la espera.
-			Ftp.Parar();
-			Telefono.Tap("btnEnviar");
-			Ftp.Esperar_llamada();
-			var pantalla = Pantalla();
-			Assert.Contains("dialog: progress", pantalla);
-			Assert.DoesNotContain("alert", pantalla);
+			Enviar_sin_respuesta_del_servidor();
 			// Subido el XML, la app lo borra y el servidor vuelve a callar: la espera sigue mientras van las fotos.
 			using var parado = new ManualResetEventSlim();
 			using var vigia = new FileSystemWatcher(Telefono.Personal, "*.xml");

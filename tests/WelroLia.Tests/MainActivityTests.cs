@@ -98,13 +98,7 @@ namespace WelroLia.Tests
 			Conducir();
 			Telefono.Gps(43.5, -5.75);
 
-			// Mientras el servidor no responde, la pantalla sigue atendiendo y muestra la espera.
-			Ftp.Parar();
-			Telefono.Tap("btnEnviar");
-			Ftp.Esperar_llamada();
-			var pantalla = Pantalla();
-			Assert.Contains("dialog: progress", pantalla);
-			Assert.DoesNotContain("alert", pantalla);
+			Enviar_sin_respuesta_del_servidor();
 			Ftp.Seguir();
 			Esperar_envio(1);
 

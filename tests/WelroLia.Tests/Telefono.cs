@@ -158,6 +158,17 @@ namespace WelroLia.Tests
 
 		protected bool Mostro(string linea) => Telefono.Log.Contains(linea);
 
+		/// <summary>Pulsa el botón de enviar con el servidor sin responder: la pantalla sigue atendiendo y muestra la espera.</summary>
+		protected void Enviar_sin_respuesta_del_servidor()
+		{
+			Ftp.Parar();
+			Telefono.Tap("btnEnviar");
+			Ftp.Esperar_llamada();
+			var pantalla = Pantalla();
+			Assert.Contains("dialog: progress", pantalla);
+			Assert.DoesNotContain("alert", pantalla);
+		}
+
 		/// <summary>Lo que la app ha subido a welrolia/in/MATRICULA del servidor.</summary>
 		protected string[] Subidos(string patron, string matricula = "1234ABC") =>
 			Directory.GetFiles(Ftp.Fichero("in/" + matricula), patron).OrderBy(f => f).ToArray();
