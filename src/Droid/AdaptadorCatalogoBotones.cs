@@ -14,7 +14,7 @@ namespace WelroLia.Droid
 	class AdaptadorCatalogoBotones : PagerAdapter
 	{
 		Context context; // Almacena una referencia al ambiente de la aplicación
-		public CatalogoBotones treeCatalog; // Contiene los datos del catálogo
+		public CatalogoBotones catalogoBotones; // Contiene los datos del catálogo
 
 		/* 14/03/2018
 		 * Se añade unas variables para las pagnigas en distintos idiomas
@@ -29,10 +29,10 @@ namespace WelroLia.Droid
 		/// EstadosExpediente is expected to be non-null, since InstantiateItem appends to it and
 		/// takes substrings.
 		/// </summary>
-		public AdaptadorCatalogoBotones(Context context, CatalogoBotones treeCatalog, string Idioma, string EstadosExpediente) 
+		public AdaptadorCatalogoBotones(Context context, CatalogoBotones catalogoBotones, string Idioma, string EstadosExpediente) 
 		{
 			this.context = context;
-			this.treeCatalog = treeCatalog;
+			this.catalogoBotones = catalogoBotones;
 			this.Idioma = Idioma;
 			this.EstadosExpediente = EstadosExpediente;
 		}
@@ -44,7 +44,7 @@ namespace WelroLia.Droid
 			{
 				// The page count follows the catalog length, and the catalog holds eight entries
 				// matching the positions handled below.
-				return treeCatalog.NumTrees;
+				return catalogoBotones.NumPaginas;
 			} // get
 		} // Count
 
@@ -55,7 +55,7 @@ namespace WelroLia.Droid
 			ImageView view = new ImageView(context);
 
 			// Cargar datos desde el Catálogo
-			view.SetImageResource(treeCatalog[position].imageId);
+			view.SetImageResource(catalogoBotones[position].imageId);
 			// Fin Cargar datos desde el Catálogo
 
 			/* cargar imagenes activados si el estado del expedientees es activo */

@@ -25,8 +25,8 @@ namespace WelroLia.Droid
 		/* Implementación del Constructor */
 		public CatalogoBotones()
 		{
-			// Implementación del catalog catalog
-			PaginasBotones = treeBuiltInCatalog;
+			// Implementación del catálogo
+			PaginasBotones = catalogoPredefinido;
 		} // CatalogoBotones()
 
 		/* Implementación del indizador */
@@ -36,18 +36,18 @@ namespace WelroLia.Droid
 			get { return PaginasBotones[i]; }
 		} // this
 
-		/* Cada árbol sabe cuántos trees hay en el catálogo*/
-		public int NumTrees
+		/* Cuántas páginas hay en el catálogo*/
+		public int NumPaginas
 		{
 			get { return PaginasBotones.Length; }
-		} // NumTrees
+		} // NumPaginas
 
 		/*
-		 * Árboles que contiene datos para mostrar en ViewPager el ImageView
+		 * Páginas que contienen los datos para mostrar en el ImageView del ViewPager
 		 */
 
-		/* Almacena  los 8 árboles en el catálogo de árboles */
-		private static PaginaBotones[] treeBuiltInCatalog = 
+		/* Almacena las 8 páginas en el catálogo */
+		private static PaginaBotones[] catalogoPredefinido = 
 			{
 				new PaginaBotones ()
 				{

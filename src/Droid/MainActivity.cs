@@ -31,7 +31,7 @@ namespace WelroLia.Droid
 	public class MainActivity : Activity, ILocationListener, View.IOnTouchListener
 	{
 		MobileBarcodeScanner scanner;
-		CatalogoBotones treeCatalog;
+		CatalogoBotones catalogoBotones;
 
 		string ftpUser;
 		string ftpPassword;
@@ -170,8 +170,8 @@ namespace WelroLia.Droid
 			Leer_Valores_Defecto();
 			Cargar_Idioma();
 			
-			treeCatalog = new CatalogoBotones();
-			viewPager.Adapter = new AdaptadorCatalogoBotones(this,treeCatalog,Idioma,Estados_Expediente_Seleccionado);
+			catalogoBotones = new CatalogoBotones();
+			viewPager.Adapter = new AdaptadorCatalogoBotones(this,catalogoBotones,Idioma,Estados_Expediente_Seleccionado);
 
 			Cargar_Incidencias_Web();
 			Cargar_Expedientes_Web();
@@ -978,8 +978,8 @@ namespace WelroLia.Droid
 			
 			
 			ViewPager  viewPager = FindViewById<ViewPager>(Resource.Id.viewpager);
-			treeCatalog = new CatalogoBotones();
-			viewPager.Adapter = new AdaptadorCatalogoBotones(this,treeCatalog,Idioma,Estados_Expediente_Seleccionado);
+			catalogoBotones = new CatalogoBotones();
+			viewPager.Adapter = new AdaptadorCatalogoBotones(this,catalogoBotones,Idioma,Estados_Expediente_Seleccionado);
 			
 			TextView t1 = FindViewById<TextView>(Resource.Id.textView3);
 			TextView t2 = FindViewById<TextView>(Resource.Id.textView4);
@@ -1131,9 +1131,9 @@ namespace WelroLia.Droid
 					
 					indi_catalogo = int.Parse(texto2) ;
 					indi_catalogo++;
-					if (indi_catalogo > treeCatalog.NumTrees)
+					if (indi_catalogo > catalogoBotones.NumPaginas)
 					{
-						indi_catalogo = treeCatalog.NumTrees;
+						indi_catalogo = catalogoBotones.NumPaginas;
 					}
 				}
 				catch (Exception ex)
@@ -1526,9 +1526,9 @@ namespace WelroLia.Droid
 
 						indi_catalogo = int.Parse(texto);
 						indi_catalogo++;
-						if (indi_catalogo > treeCatalog.NumTrees)
+						if (indi_catalogo > catalogoBotones.NumPaginas)
 						{
-							indi_catalogo = treeCatalog.NumTrees;
+							indi_catalogo = catalogoBotones.NumPaginas;
 						}
 
 						RunOnUiThread(() => viewPager.SetCurrentItem(indi_catalogo ,true));
