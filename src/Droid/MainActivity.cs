@@ -17,7 +17,7 @@ using System.Collections;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
-using Debuggerr = System.Diagnostics.Debug;
+using Debug = System.Diagnostics.Debug;
 
 using ZXing.Common;
 using ZXing.Mobile;
