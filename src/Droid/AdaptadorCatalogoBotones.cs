@@ -99,7 +99,7 @@ namespace WelroLia.Droid
 
 			// The view must be added to the pager here, because DestroyItem later removes this
 			// same object.
-			ViewPager viewPager = ((ViewPager)container.JavaCast<ViewPager>());
+			ViewPager viewPager = container.JavaCast<ViewPager>();
 			viewPager.AddView(view);
 			return view;
 		} // InstantiateItem
@@ -107,7 +107,7 @@ namespace WelroLia.Droid
 		// Eliminación de las Paginas
 		public override void DestroyItem(Android.Views.View container, int position, Java.Lang.Object view)
 		{
-			ViewPager viewPager = ((ViewPager)container.JavaCast<ViewPager>());
+			ViewPager viewPager = container.JavaCast<ViewPager>();
 			viewPager.RemoveView(view as View);
 		} // DestroyItem
 

@@ -473,7 +473,7 @@ namespace WelroLia.Droid
 
 			if (requestCode == PEDIR_MATRICULA)
 			{
-				if ((int)resultCode == (int)Android.App.Result.Ok)
+				if (resultCode == Result.Ok)
 				{		TextView textViewMatricula = FindViewById<TextView>(Resource.Id.textViewMatricula);
 					textViewMatricula.Text = data.GetStringExtra("MATRICULA");
 					PIN = data.GetStringExtra("PIN");
@@ -513,7 +513,7 @@ namespace WelroLia.Droid
 			
 			if (requestCode == GRABAR_INCIDENCIA)
 			{
-				if ((int)resultCode == (int)Android.App.Result.Ok)
+				if (resultCode == Result.Ok)
 				{		
 			
 					Leer_Valores_Defecto();
@@ -523,7 +523,7 @@ namespace WelroLia.Droid
 			
 			if (requestCode == FOTO_CMR)
 			{
-				if ((int)resultCode == (int)Android.App.Result.Ok)
+				if (resultCode == Result.Ok)
 				{
 					
 					Intent mediaScanIntent = new Intent("android.intent.action.MEDIA_SCANNER_SCAN_FILE");
@@ -537,7 +537,7 @@ namespace WelroLia.Droid
 			
 			if (requestCode == RECORTAR_CMR)
 			{
-				if ((int)resultCode == (int)Android.App.Result.Ok)
+				if (resultCode == Result.Ok)
 				{
 					String Foto = App._file.Path;
 					string filename = Expediente_Seleccionado +"_"+ System.DateTime.Now.Year.ToString("0000") + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00") + System.DateTime.Now.Hour.ToString("00") + System.DateTime.Now.Minute.ToString("00") + System.DateTime.Now.Second.ToString("00");
