@@ -65,8 +65,6 @@ namespace WelroLia.Droid
             txtDato1A = FindViewById<TextView>(Resource.Id.txtDato1A);
             txtDato1B = FindViewById<TextView>(Resource.Id.txtDato1B);
 
-            TextView lblMatricula = FindViewById<TextView>(Resource.Id.editText1);
-
             Spinner spinner1 = FindViewById<Spinner>(Resource.Id.spinner1);
             spinner1.ItemSelected += new EventHandler<ItemSelectedEventArgs>(spinner1_ItemSelected);
             var adapter1 = ArrayAdapter.CreateFromResource(

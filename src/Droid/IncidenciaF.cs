@@ -402,7 +402,6 @@ namespace WelroLia.Droid
 			await Task.Delay(50);
 			await Task.Run(() => crearXml ("7"));  
 			await Task.Delay(50);
-			var ListView1 = FindViewById<ListView>(Resource.Id.listView1);
 			await Task.Delay(50);
 
 			Numero_Fotos = lista_fotos.Count;
@@ -415,7 +414,6 @@ namespace WelroLia.Droid
 			String ficheros = "";
 
 			var ListView1 = FindViewById<ListView>(Resource.Id.listView1);
-			var btn1 = FindViewById<Button>(Resource.Id.btnEnviar) ;
 			var barra = FindViewById<ProgressBar>(Resource.Id.progressBarframeIn) ;
 			var lbl = FindViewById<TextView>(Resource.Id.lblEstado);   
 			try
@@ -556,7 +554,6 @@ namespace WelroLia.Droid
 		{
 			try
 			{
-				var idioma = Idioma;
 				var documentsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);  
 				var filename = Path.Combine(documentsPath, "TipoIncidencias.txt");
 				var adapter = new ArrayAdapter<string> (this, Resource.Layout.spinner_item);
@@ -617,7 +614,6 @@ namespace WelroLia.Droid
 					var deleted = fdelete.Delete();
 				}
 
-				XmlDocument doc = new XmlDocument ();
 				XmlWriterSettings settings = new XmlWriterSettings();
 				String sclvincic="";
 				String stextincic="";
@@ -663,10 +659,8 @@ namespace WelroLia.Droid
 			ruta = ftpDirectorioIn+lblmatricula.Text;
 
 			string archivoURL = ruta + "/" + sNombreFichero;
-			string DatosUsuario = ftpUser;
-			string Clave = ftpPassword;
 			FtpWebRequest peticion = (FtpWebRequest)FtpWebRequest.Create(archivoURL);
-			peticion.Credentials = new NetworkCredential(DatosUsuario, Clave);
+			peticion.Credentials = new NetworkCredential(ftpUser, ftpPassword);
 			peticion.KeepAlive = true;
 			peticion.UseBinary = true;
 			peticion.UsePassive = true;

@@ -1348,7 +1348,6 @@ namespace WelroLia.Droid
 						bool deleted = file.Delete();
 				}
 
-				XmlDocument Posicion_Xml = new XmlDocument();
 				XmlWriterSettings settings = new XmlWriterSettings();
 				
 				await Task.Delay(50);
@@ -1405,7 +1404,6 @@ namespace WelroLia.Droid
 		{
 					String Fichero = fechaHora + extension;
 					
-					string m = "";
 					string absoluto = "";
 					TextView matri = FindViewById<TextView>(Resource.Id.textViewMatricula);
 					absoluto = ftpDirectorioIn + matri.Text;
@@ -1484,7 +1482,6 @@ namespace WelroLia.Droid
 							//Modifico el fichero .ini de estados con un uno en la posicion del estado recién enviado
 							string Nombre_Fichero3 = "";
 							string texto3 ="";
-							string id3;
 						    Nombre_Fichero3 = "" + id1 + "_Estados.ini";
 							if (File.Exists(Nombre_Fichero3))
 							{
@@ -1520,11 +1517,7 @@ namespace WelroLia.Droid
 							sr3.Dispose();
 						}
 						
-						string texto = "0";
-						int indi_catalogo = 0;
-						texto = viewPager.CurrentItem.ToString();
-
-						indi_catalogo = int.Parse(texto);
+						int indi_catalogo = viewPager.CurrentItem;
 						indi_catalogo++;
 						if (indi_catalogo > catalogoBotones.NumPaginas)
 						{

@@ -27,7 +27,6 @@ namespace WelroLia.Droid
 			// nothing matches and all six remarks stay empty.
 			Expediente_Seleccionado = Intent.GetStringExtra ("Expediente_Seleccionado");
 			Android.Widget.Button btnVolver = FindViewById<Android.Widget.Button> (Resource.Id.button1);
-			Android.Widget.TextView txt_matricula = FindViewById<Android.Widget.TextView> (Resource.Id.textView2);
 			Android.Widget.ImageButton btnMenu0 = FindViewById<Android.Widget.ImageButton> (Resource.Id.imageButton1);
 			// The data must be loaded before the labels are translated. Both methods look up their
 			// views again by id rather than using the locals above.
