@@ -673,11 +673,11 @@ namespace WelroLia.Droid
 					sourceStream.Read(fileContents, 0, fileContents.Length);
 					sourceStream.Close();
 					sourceStream.Dispose();
-					Stream requstStream = peticion.GetRequestStream();
-					requstStream.Write(fileContents, 0, fileContents.Length);
-					requstStream.Flush();
-					requstStream.Close();
-					requstStream.Dispose();
+					Stream requestStream = peticion.GetRequestStream();
+					requestStream.Write(fileContents, 0, fileContents.Length);
+					requestStream.Flush();
+					requestStream.Close();
+					requestStream.Dispose();
 				}
 				if (extension == ".xml") {
 					Java.IO.File fdelete = new Java.IO.File(Nombre_Fichero);

@@ -609,12 +609,12 @@ namespace WelroLia.Droid
 			try 
 			{
 				string m ;
-				string id2;
+				string Fecha_Ultimo_Envio;
 				string texto = "";
 				m = "" ;
 				PIN = "" ;
 				Expediente_Seleccionado = "";
-				id2 = "";
+				Fecha_Ultimo_Envio = "";
 
 				String Nombre_Fichero = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 				Nombre_Fichero = Path.Combine(Nombre_Fichero, "matricula.ini");
@@ -630,12 +630,12 @@ namespace WelroLia.Droid
 				if (File.Exists(Nombre_Fichero_UEnvio))
 				{
 					StreamReader sr_UE = new StreamReader(Nombre_Fichero_UEnvio);
-					id2 = sr_UE.ReadLine() ;
+					Fecha_Ultimo_Envio = sr_UE.ReadLine() ;
 					sr_UE.Close();
 					sr_UE.Dispose();
 
 					TextView Estado = FindViewById<TextView>(Resource.Id.TextViewEstado);
-					Estado.Text = mensaje5 + id2 ;
+					Estado.Text = mensaje5 + Fecha_Ultimo_Envio ;
 				}
 				
 				String Nombre_Fichero_UE = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
@@ -955,23 +955,23 @@ namespace WelroLia.Droid
 			}
 
 			nombre = Path.Combine(nombre, expediente + ".ini");
-			string m = "";
-			string id4 = "";
+			string Nombre_Fichero_Estados = "";
+			string Estados = "";
 			string texto2 = "";
 			
 			
-			m = "" + nombre + "_Estados.ini";
-			if (File.Exists(m))
+			Nombre_Fichero_Estados = "" + nombre + "_Estados.ini";
+			if (File.Exists(Nombre_Fichero_Estados))
 			{
-				StreamReader sr = new StreamReader(m);
-				id4 = sr.ReadLine();
+				StreamReader sr = new StreamReader(Nombre_Fichero_Estados);
+				Estados = sr.ReadLine();
 				sr.Close();
 				sr.Dispose();
 			}
 
-			id4 = id4 + "0000000000";
-			id4 = id4.Substring(0, 9);
-			Estados_Expediente_Seleccionado = id4;
+			Estados = Estados + "0000000000";
+			Estados = Estados.Substring(0, 9);
+			Estados_Expediente_Seleccionado = Estados;
 			
 			texto2 = "0";
 			int indi_catalogo = 0;
@@ -1186,7 +1186,7 @@ namespace WelroLia.Droid
 			
 			int selected = -1;
 			int i = -1;
-			bool ya_exite = false;
+			bool ya_existe = false;
 			ArrayAdapter<string> adapter = new ArrayAdapter<string>(this, Resource.Layout.spinner_item);
 			adapter.SetDropDownViewResource(Resource.Layout.spinner_item);
 			
@@ -1211,7 +1211,7 @@ namespace WelroLia.Droid
 							adapter.Add(expe);
 							if (NuevoExpediente != "") {
 								if (NuevoExpediente == expe || NuevoExpediente == clien) {
-									ya_exite = true;
+									ya_existe = true;
 									selected = i;
 								}
 							}
@@ -1223,7 +1223,7 @@ namespace WelroLia.Droid
 			}
 
 			if (NuevoExpediente != "") {
-				if (!ya_exite && EsNombreFichero(NuevoExpediente)) {
+				if (!ya_existe && EsNombreFichero(NuevoExpediente)) {
 					adapter.Add(NuevoExpediente);
 					selected = adapter.Count -1;
 				}
@@ -1241,7 +1241,7 @@ namespace WelroLia.Droid
 			}
 			
 			if (NuevoExpediente != "") {
-				if (!ya_exite && EsNombreFichero(NuevoExpediente)) {
+				if (!ya_existe && EsNombreFichero(NuevoExpediente)) {
 					string resultado;
 					byte[] buffer = new byte[2048];
 					int read = 0; 
@@ -1445,31 +1445,31 @@ namespace WelroLia.Droid
 							
 						}
 
-						string id0;
-						string id1;
-						string id2;
+						string Nombre_Fichero_UEnvio;
+						string Nombre_Fichero_Expediente;
+						string Fecha_Ultimo_Envio;
 
 						//Escribo fichero UltimoEnvio.ini
-						id0 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-						id0 = Path.Combine(id0, "UltimoEnvio.ini");
-						StreamWriter sr = new StreamWriter(id0,false); 
-						id2 = System.DateTime.Now.Day.ToString("00") + "/" + System.DateTime.Now.Month.ToString("00") + "/" + System.DateTime.Now.Year.ToString("0000")
+						Nombre_Fichero_UEnvio = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+						Nombre_Fichero_UEnvio = Path.Combine(Nombre_Fichero_UEnvio, "UltimoEnvio.ini");
+						StreamWriter sr = new StreamWriter(Nombre_Fichero_UEnvio,false); 
+						Fecha_Ultimo_Envio = System.DateTime.Now.Day.ToString("00") + "/" + System.DateTime.Now.Month.ToString("00") + "/" + System.DateTime.Now.Year.ToString("0000")
 							+ " "
 							+ System.DateTime.Now.Hour.ToString("00") + ":" + System.DateTime.Now.Minute.ToString("00") + ":" + System.DateTime.Now.Second.ToString("00") ;
-						sr.WriteLine(id2); 
+						sr.WriteLine(Fecha_Ultimo_Envio); 
 						sr.Close();
 						sr.Dispose();
 
-						Publicar_Estado(mensaje5 + id2);
+						Publicar_Estado(mensaje5 + Fecha_Ultimo_Envio);
 						
-						id1 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+						Nombre_Fichero_Expediente = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 						string expediente = Expediente_Seleccionado;
 						if (Subcarpeta_Actual != 0) {
 							expediente = expediente + "_" + Subcarpeta_Actual.ToString();
 						}
 						
-						id1 = Path.Combine(id1, expediente + ".ini" );
-						StreamWriter sr1 = new StreamWriter(id1,false); 
+						Nombre_Fichero_Expediente = Path.Combine(Nombre_Fichero_Expediente, expediente + ".ini" );
+						StreamWriter sr1 = new StreamWriter(Nombre_Fichero_Expediente,false); 
 						
 						ViewPager  viewPager = FindViewById<ViewPager>(Resource.Id.viewpager);
 						
@@ -1482,7 +1482,7 @@ namespace WelroLia.Droid
 							//Modifico el fichero .ini de estados con un uno en la posicion del estado recién enviado
 							string Nombre_Fichero3 = "";
 							string texto3 ="";
-						    Nombre_Fichero3 = "" + id1 + "_Estados.ini";
+						    Nombre_Fichero3 = "" + Nombre_Fichero_Expediente + "_Estados.ini";
 							if (File.Exists(Nombre_Fichero3))
 							{
 								StreamReader sr2 = new StreamReader(Nombre_Fichero3);
