@@ -593,7 +593,7 @@ namespace WelroLia.Droid
                 //We start the activity of Cropping of the operative system giving it the image:
                 StartActivityForResult(cropIntent, RECORTAR_CMR);
             }
-            catch (ActivityNotFoundException exeptionDeDispositivoNoSoportado)
+            catch (ActivityNotFoundException excepcionDeDispositivoNoSoportado)
             {
                 Toast toast = Toast.MakeText(this, mensaje4, ToastLength.Long);
                 toast.Show();
@@ -1589,7 +1589,7 @@ namespace WelroLia.Droid
 		
 		#endregion
 		
-		#region Barcode
+		#region Fotos
  
        void CreateDirectoryForPictures()
        {
